@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Data.OleDb;
 
 namespace myDataBase {
-	public delegate void ErrorHappenedDelegate ( string strMessage );
 
 	public class clsDataBase : clsRecords {
 		//

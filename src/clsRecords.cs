@@ -7,6 +7,7 @@ namespace myDataBase {
 		// Constructor
 		//
 		public clsRecords() {
+			m_tbResult = new DataTable();
 		}
 
 		// Destructor
@@ -123,7 +124,7 @@ namespace myDataBase {
 			try {
 				DataRow dr = m_tbResult.NewRow();
 				m_tbResult.Rows.InsertAt (dr, nIndex);
-				RecordNo = nIndex;
+				RecordNo = nIndex + 1;
 			}
 			catch {}
 		}

@@ -137,7 +137,7 @@ namespace myDataBase {
 			m_cn = new OleDbConnection();
 			string strConn = @"Provider=SQLOLEDB;Data Source=[Svr];User id=[User];" + 
 				"Pwd=[Pwd];Initial Catalog=[DB];" + 
-				"Integrated Security=SSPI";
+				((strUser == "") ? "Integrated Security=SSPI" : "");
 			strConn = strConn.Replace ("[Svr]", strSvr);
 			strConn = strConn.Replace ("[User]", strUser);
 			strConn = strConn.Replace ("[Pwd]", strPassword);
@@ -335,7 +335,10 @@ namespace myDataBase {
 			BeginTrans ();
 			sql.SqlText = "select idvalue from pldataid where idname='<idname>'";
 			sql.SetParam ("idname", strIDName);
-			DoQuery (sql.SqlText, rec);
+			if (!DoQuery (sql.SqlText, rec)) {
+				RollTrans ();
+				return 0;
+			}
 			if (rec.RecordCount == 0) {
 				AddPldataid (strIDName);
 				intID = 1;
@@ -346,7 +349,10 @@ namespace myDataBase {
 				sql.SqlInit = "update pldataid set idvalue=<idvalue> where idname='<idname>'";
 				sql.SetParam ("idvalue", intID.ToString());
 				sql.SetParam ("idname", strIDName);
-				DoExec (sql.SqlText);
+				if (!DoExec (sql.SqlText)) {
+					RollTrans ();
+					return 0;
+				}
 			}
 			CommitTrans ();
 			sql = null;
@@ -379,7 +385,7 @@ namespace myDataBase {
 		/// 返回: true：成功；false: 失败
 		/// </summary>
 		public bool BeginTrans () {
-			if ((DBType == "Access") && (m_nTransCount > 0)) {
+			if (m_nTransCount > 0) {
 				m_nTransCount ++;
 				return true;
 			}
@@ -404,7 +410,7 @@ namespace myDataBase {
 		// 返回：  无
 		//-------------------------------------------------------------
 		public void CommitTrans() {
-			if ((DBType == "Access") && (m_nTransCount > 1)) {
+			if (m_nTransCount > 1) {
 				m_nTransCount --;
 				return;
 			}
@@ -426,7 +432,7 @@ namespace myDataBase {
 		// 返回：  无
 		//--------------------------------------------------------------
 		public void RollTrans() {
-			if ((DBType == "Access") && (m_nTransCount > 1)) {
+			if (m_nTransCount > 1) {
 				m_nTransCount --;
 				return;
 			}

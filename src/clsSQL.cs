@@ -71,7 +71,7 @@ namespace myDataBase {
 
 		// 设置双精度参数
 		public void SetParam (string strName, double dblValue) {
-			string strValue = dblValue.ToString();
+			string strValue = dblValue.ToString (System.Globalization.CultureInfo.InvariantCulture);
 			string strTag = "<" + strName + ">";
 			if (m_strSQL.IndexOf (strTag) == -1) {
 				mdlMain.MsgBox ("没有找到参数：" + strTag);

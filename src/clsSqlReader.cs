@@ -110,12 +110,12 @@ namespace myDataBase
                 string strSQL = null;
                 strSQL = "insert into draw_result(DrawNum,DrawName, GetDrawUserName) values (?,?,?)";
 
-                DoExec(strSQL, DrawNum, DrawName, GetDrawUserName);
+                return DoExec(strSQL, DrawNum, DrawName, GetDrawUserName);
             }
             catch (Exception)
             {
             }
-            return true;
+            return false;
         }
         /// <summary>
         /// 新增一条抽奖记录
@@ -128,8 +128,7 @@ namespace myDataBase
                 string strSQL;
                 strSQL = "INSERT INTO PrizeWinning(DrawName) VALUES(?)";
 
-                DoExec(strSQL, DrawName);
-                bResult = true;
+                bResult = DoExec(strSQL, DrawName);
             }
             catch (Exception)
             {
@@ -167,7 +166,7 @@ namespace myDataBase
             {
                 string strSQL = null;
                 strSQL = "insert into listDrawUserName(user_name) values (?)";
-                DoExec(strSQL, strDrawName.ToString());
+                result = DoExec(strSQL, strDrawName.ToString());
             }
             catch (Exception)
             {
@@ -186,7 +185,7 @@ namespace myDataBase
                 string strSQL = null;
                 strSQL = "delete from listDrawUserName";
 
-                DoExec(strSQL);
+                result = DoExec(strSQL);
             }
             catch (Exception)
             {
@@ -223,8 +222,7 @@ namespace myDataBase
                 string strSQL = null;
                 strSQL = "delete from list_draw";
 
-                DoExec(strSQL);
-                bResult = true;
+                bResult = DoExec(strSQL);
             }
             catch (Exception)
             {
@@ -243,7 +241,7 @@ namespace myDataBase
             {
                 string strSQL = null;
                 strSQL = "insert into list_draw([index],DrawName,DrawName_Font,DrawName_Color,DrawCount,ExtractCount,PrizeName,PrizeName_Font,PrizeName_Color) values(?,?,?,?,?,?,?,?, ?);";
-                DoExec(strSQL,
+                return DoExec(strSQL,
                        nIndex,
                        strDrawName,
                        DrawName_Font.ToString(),
@@ -257,7 +255,7 @@ namespace myDataBase
             catch (Exception)
             {
             }
-            return true;
+            return false;
         }
         /// <summary>
         /// 保存标题自定义设置引用(软件开始时显示的那个)
@@ -268,12 +266,12 @@ namespace myDataBase
             {
                 string strSQL = null;
                 strSQL = "UPDATE TextFonColor set view_text=?,view_font=?,view_color=? WHERE [index]=1 ";
-                DoExec(strSQL, strMainTitle, strMainTitleFont, strMainTileColor);
+                return DoExec(strSQL, strMainTitle, strMainTitleFont, strMainTileColor);
             }
             catch (Exception)
             {
             }
-            return true;
+            return false;
         }
         /// <summary>
         /// 保存标题位置(软件开始时显示的那个)
@@ -284,12 +282,12 @@ namespace myDataBase
             {
                 string strSQL = null;
                 strSQL = "UPDATE TextFonColor set view_pos=? WHERE [index]=1 ";
-                DoExec(strSQL, strMainTile_Pos);
+                return DoExec(strSQL, strMainTile_Pos);
             }
             catch (Exception)
             {
             }
-            return true;
+            return false;
         }
         /// <summary>
         /// 保存副标题自定义设置引用(软件开始时显示的那个)
@@ -300,12 +298,12 @@ namespace myDataBase
             {
                 string strSQL = null;
                 strSQL = "UPDATE TextFonColor set view_text=?,view_font=? ,view_color=? WHERE [index]=2 ";
-                DoExec(strSQL, strSubTile, strSubTileFont, strSubTileColor);
+                return DoExec(strSQL, strSubTile, strSubTileFont, strSubTileColor);
             }
             catch (Exception)
             {
             }
-            return true;
+            return false;
         }
         /// <summary>
         /// 保存副标题位置(软件开始时显示的那个)
@@ -316,12 +314,12 @@ namespace myDataBase
             {
                 string strSQL = null;
                 strSQL = "UPDATE TextFonColor set view_pos=? WHERE [index]=2 ";
-                DoExec(strSQL, strSubTile_Pos);
+                return DoExec(strSQL, strSubTile_Pos);
             }
             catch (Exception)
             {
             }
-            return true;
+            return false;
         }
         /// <summary>
         /// 更新中奖号码位置(后台显示的那部分内容【已抽奖次数】)
@@ -332,12 +330,12 @@ namespace myDataBase
             {
                 string strSQL = null;
                 strSQL = "UPDATE TextFonColor set view_pos=? WHERE [index]=5 ";
-                DoExec(strSQL, strPos);
+                return DoExec(strSQL, strPos);
             }
             catch (Exception)
             {
             }
-            return true;
+            return false;
         }
         /// <summary>
         /// 更新后台中奖字体内容
@@ -348,12 +346,12 @@ namespace myDataBase
             {
                 string strSQL = null;
                 strSQL = "UPDATE TextFonColor set view_font=? ,view_color=? WHERE [index]=5 ";
-                DoExec(strSQL, strFont, strColor);
+                return DoExec(strSQL, strFont, strColor);
             }
             catch (Exception)
             {
             }
-            return true;
+            return false;
         }
         /// <summary>
         /// 更新开始抽奖页面上的抽奖名称字体和颜色
@@ -364,12 +362,12 @@ namespace myDataBase
             {
                 string strSQL = null;
                 strSQL = "UPDATE TextFonColor set view_font=? ,view_color=? WHERE [index]=3 ";
-                DoExec(strSQL, strFont, strColor);
+                return DoExec(strSQL, strFont, strColor);
             }
             catch (Exception)
             {
             }
-            return true;
+            return false;
         }
         /// <summary>
         /// 更新开始抽奖页面上的抽奖名称位置
@@ -380,12 +378,12 @@ namespace myDataBase
             {
                 string strSQL = null;
                 strSQL = "UPDATE TextFonColor set view_pos=? WHERE [index]=3 ";
-                DoExec(strSQL, strPos);
+                return DoExec(strSQL, strPos);
             }
             catch (Exception)
             {
             }
-            return true;
+            return false;
         }
         /// <summary>
         /// 实时更新是否在开始抽奖页面上显示“抽奖名称”
@@ -397,12 +395,12 @@ namespace myDataBase
                 string strSQL = null;
                 strSQL = "UPDATE TextFonColor set is_view=<is_view> WHERE [index]=3 ";
                 strSQL = strSQL.Replace("<is_view>", bIsView.ToString());
-                DoExec(strSQL);
+                return DoExec(strSQL);
             }
             catch (Exception)
             {
             }
-            return true;
+            return false;
         }
         /// <summary>
         /// 实时更新开始页面标题是否显示
@@ -414,12 +412,12 @@ namespace myDataBase
                 string strSQL = null;
                 strSQL = "UPDATE TextFonColor set is_view=<is_view> WHERE [index]=1 ";
                 strSQL = strSQL.Replace("<is_view>", bIsShow.ToString());
-                DoExec(strSQL);
+                return DoExec(strSQL);
             }
             catch (Exception)
             {
             }
-            return true;
+            return false;
         }
         /// <summary>
         /// 实时更新开始页面副标题是否显示
@@ -431,12 +429,12 @@ namespace myDataBase
                 string strSQL = null;
                 strSQL = "UPDATE TextFonColor set is_view=<is_view> WHERE [index]=2";
                 strSQL = strSQL.Replace("<is_view>", bIsShow.ToString());
-                DoExec(strSQL);
+                return DoExec(strSQL);
             }
             catch (Exception)
             {
             }
-            return true;
+            return false;
         }
         /// <summary>
         /// 抽奖赞助商名称的位置
@@ -447,12 +445,12 @@ namespace myDataBase
             {
                 string strSQL = null;
                 strSQL = "UPDATE TextFonColor set view_pos=? WHERE [index]=4 ";
-                DoExec(strSQL, strPos);
+                return DoExec(strSQL, strPos);
             }
             catch (Exception)
             {
             }
-            return true;
+            return false;
         }
         /// <summary>
         /// 更改抽奖赞助商的字体和颜色 
@@ -463,12 +461,12 @@ namespace myDataBase
             {
                 string strSQL = null;
                 strSQL = "UPDATE TextFonColor set view_font=? ,view_color=? WHERE [index]=4 ";
-                DoExec(strSQL, strFont, strColor);
+                return DoExec(strSQL, strFont, strColor);
             }
             catch (Exception)
             {
             }
-            return true;
+            return false;
         }
         /// <summary>
         /// 实时更新是否在开始抽奖页面上显示“抽奖赞助商”
@@ -480,12 +478,12 @@ namespace myDataBase
                 string strSQL = null;
                 strSQL = "UPDATE TextFonColor set is_view=<is_view> WHERE [index]=4 ";
                 strSQL = strSQL.Replace("<is_view>", bIsView.ToString());
-                DoExec(strSQL);
+                return DoExec(strSQL);
             }
             catch (Exception)
             {
             }
-            return true;
+            return false;
         }
         /// <summary>
         /// 更新开始抽奖按钮位置
@@ -496,12 +494,12 @@ namespace myDataBase
             {
                 string strSQL = null;
                 strSQL = "UPDATE TextFonColor set view_pos=? WHERE [index]=6 ";
-                DoExec(strSQL, strPos);
+                return DoExec(strSQL, strPos);
             }
             catch (Exception)
             {
             }
-            return true;
+            return false;
         }
         /// <summary>
         /// 清除中奖结果表
@@ -514,8 +512,7 @@ namespace myDataBase
                 string strSQL = null;
                 strSQL = "delete from draw_result";
 
-                DoExec(strSQL);
-                bResult = true;
+                bResult = DoExec(strSQL);
             }
             catch (Exception)
             {
@@ -556,12 +553,12 @@ namespace myDataBase
             {
                 string strSQL = null;
                 strSQL = "UPDATE ImageInfo set ImagePath=? WHERE [index]=1 ";
-                DoExec(strSQL, strPath.ToString());
+                return DoExec(strSQL, strPath.ToString());
             }
             catch (Exception)
             {
             }
-            return true;
+            return false;
         }
             
         
@@ -638,7 +635,7 @@ namespace myDataBase
             m_strLastErrorMsg = ex.Message;
             if (m_Trans == null && ShowErrorMessage == true)
             {
-                string.Concat(strName, "出错。\n", ex.Message, "\n", strSQL);
+                mdlMain.MsgBox(string.Concat(strName, "出错。\n", ex.Message, "\n", strSQL));
             }
         }
 

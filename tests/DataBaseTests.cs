@@ -15,6 +15,7 @@ namespace myDataBase.Tests {
 			Assert.True (db.OpenDB (m_strFile, "Admin", "pwd"));
 			Assert.True (db.OpenDBSqlServer ("localhost", "sa", "pwd", m_strFile));
 			Assert.Equal ("Sql", db.DBType);
+			Assert.DoesNotContain ("Integrated Security", db.DataBaseFileName);
 			Assert.True (db.DoQuery ("select * from TextFonColor"));
 			Assert.Equal (6, db.RecordCount);
 			db.CloseDB();
@@ -122,6 +123,16 @@ namespace myDataBase.Tests {
 			db.DoQuery ("select * from PrizeWinning");
 			Assert.Equal (1, db.RecordCount);
 			Assert.Equal ("C", db.VStr (1));
+
+			db.OpenDBSqlServer ("localhost", "sa", "pwd", m_strFile);
+			db.ShowErrorMessage = false;
+			Assert.True (db.BeginTrans());
+			db.DoExec ("insert into PrizeWinning (DrawName) values ('D')");
+			Assert.True (db.BeginTrans());
+			db.CommitTrans();
+			db.RollTrans();
+			db.DoQuery ("select * from PrizeWinning");
+			Assert.Equal (1, db.RecordCount);
 		}
 
 		// job 7
@@ -148,6 +159,11 @@ namespace myDataBase.Tests {
 			Assert.Equal (1, db.GetNewID ("prize"));
 			Assert.Equal (3, db.GetNewID ("draw"));
 			Assert.Equal (2, db.GetNewID ("prize"));
+
+			db.DoExec ("drop table pldataid");
+			Assert.Equal (0, db.GetNewID ("draw"));
+			db.DoExec ("create view pldataid as select 5 as idvalue, 'draw' as idname");
+			Assert.Equal (0, db.GetNewID ("draw"));
 		}
 	}
 }

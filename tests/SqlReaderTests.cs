@@ -35,6 +35,7 @@ namespace myDataBase.Tests {
 			Assert.Empty (Rows (sr.SelectListDrawUserName()));
 			sr.CloseDB();
 			Assert.False (sr.IsOpen);
+			Assert.False (sr.ImportListDrawUserName ("Ann"));
 			Assert.False (sr.OpenDB (Path.Combine (Path.GetTempPath(), "no_such_dir", "draw.mdb"), "", ""));
 			Assert.False (sr.IsOpen);
 		}
@@ -50,6 +51,8 @@ namespace myDataBase.Tests {
 			Assert.Equal (arrRows, Rows (sr.ExcuteDraw_List()));
 			Assert.True (sr.ClearList_Draw());
 			Assert.Empty (Rows (sr.SelectListDrawInfo()));
+			sr.CloseDB();
+			Assert.False (sr.SaveAll_list_draw (1, "一等奖", "宋体,12", "Red", 3, 1, "电视机", "黑体,9", "Blue"));
 		}
 
 		// job 11
@@ -65,6 +68,9 @@ namespace myDataBase.Tests {
 			Assert.Equal (new[] { "一等奖" }, Rows (rec.ResultTable));
 			Assert.True (sr.ClearDraw_result());
 			Assert.Empty (Rows (sr.ExcuteDrawResult()));
+			sr.CloseDB();
+			Assert.False (sr.InsertOneDrawResult (3, "一等奖", "Chen"));
+			Assert.False (sr.InsertPrizeWinning ("一等奖"));
 		}
 
 		// job 12

@@ -6,6 +6,10 @@ namespace example {
 	// 用法： example.exe draw.mdb Ann Bob Chen
 	class Program {
 		static int Main (string[] args) {
+			if (args.Length == 0) {
+				Console.Error.WriteLine ("用法： example.exe draw.mdb Ann Bob Chen");
+				return 1;
+			}
 			clsDataBase db = new clsDataBase();
 			if (!db.OpenDB (args[0])) {
 				Console.Error.WriteLine (db.LastErrorMsg);

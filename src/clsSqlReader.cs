@@ -140,11 +140,11 @@ namespace myDataBase
         //查询抽奖结果
         public DataTable ExcuteDrawResult()
         {
-            clsRecords recCar = new clsRecords();
+            clsRecords rec = new clsRecords();
             string sql = "select * from draw_result";
-            this.DoQuery(sql, recCar);
-            if (recCar != null)
-                return recCar.ResultTable;
+            this.DoQuery(sql, rec);
+            if (rec != null)
+                return rec.ResultTable;
             return null;
 
         }
@@ -152,11 +152,11 @@ namespace myDataBase
         //查询抽奖总信息
         public DataTable ExcuteDraw_List()
         {
-            clsRecords recCar = new clsRecords();
+            clsRecords rec = new clsRecords();
             string sql = "select * from list_draw";
-            this.DoQuery(sql, recCar);
-            if (recCar != null)
-                return recCar.ResultTable;
+            this.DoQuery(sql, rec);
+            if (rec != null)
+                return rec.ResultTable;
             return null;
         }
         public bool ImportListDrawUserName(string strDrawName)
@@ -195,11 +195,11 @@ namespace myDataBase
         }
         public DataTable SelectListDrawUserName()
         {
-            clsRecords recCar = new clsRecords();
+            clsRecords rec = new clsRecords();
             string sql = "select * from listDrawUserName";
-            this.DoQuery(sql, recCar);
-            if (recCar != null)
-                return recCar.ResultTable;
+            this.DoQuery(sql, rec);
+            if (rec != null)
+                return rec.ResultTable;
             return null;
         }
         /// <summary>
@@ -207,11 +207,11 @@ namespace myDataBase
         /// </summary>
         public DataTable SelectListDrawInfo()
         {
-            clsRecords recCar = new clsRecords();
+            clsRecords rec = new clsRecords();
             string sql = "select * from list_draw";
-            this.DoQuery(sql, recCar);
-            if (recCar != null)
-                return recCar.ResultTable;
+            this.DoQuery(sql, rec);
+            if (rec != null)
+                return rec.ResultTable;
             return null;
         }
         public bool ClearList_Draw()
@@ -525,11 +525,11 @@ namespace myDataBase
         /// </summary>
         public DataTable GetAllTextFontColor()
         {
-            clsRecords recCar = new clsRecords();
+            clsRecords rec = new clsRecords();
             string sql = "select * from TextFonColor";
-            this.DoQuery(sql, recCar);
-            if (recCar != null)
-                return recCar.ResultTable;
+            this.DoQuery(sql, rec);
+            if (rec != null)
+                return rec.ResultTable;
             return null;
         }
         /// <summary>
@@ -537,11 +537,11 @@ namespace myDataBase
         /// </summary>
         public DataTable GetAllImageInfo()
         {
-            clsRecords recCar = new clsRecords();
+            clsRecords rec = new clsRecords();
             string sql = "select * from ImageInfo";
-            this.DoQuery(sql, recCar);
-            if (recCar != null)
-                return recCar.ResultTable;
+            this.DoQuery(sql, rec);
+            if (rec != null)
+                return rec.ResultTable;
             return null;
         }
         /// <summary>

@@ -288,7 +288,7 @@ namespace myDataBase {
 		#region System.Ini
 		// 功能：从系统参数文件中读取一个参数, 无需扩展名
 		public string GetIniString (string strName) {
-			string strSQL, strValue;
+			string strSQL;
 			clsRecords rec;
 			string strSys = "";
 
@@ -296,8 +296,7 @@ namespace myDataBase {
 			strSQL = "select paramvalue from sysparam where paramname='" + QuoteValue (strName) + "'";
 			DoQuery (strSQL, rec);
 			if (!rec.Eof) {
-				strValue = rec.VStr(1);
-				strSys = strValue;
+				strSys = rec.VStr(1);
 			}
 			rec = null;
 			return strSys;
@@ -305,9 +304,7 @@ namespace myDataBase {
 
 		public void SaveIniString (string strName, string strValue) {
 			string strSQL;
-			clsRecords rec;
 
-			rec = new clsRecords();
 			strSQL = "delete from sysparam where paramname='" + QuoteValue (strName) + "'";
 			DoExec (strSQL);
 			strSQL = "insert into sysparam (paramname,paramvalue) values ('<paramname>','<paramvalue>')";

@@ -330,9 +330,7 @@ namespace myDataBase {
 		// 功能： 返回库存表的内容，转换为日期型
 		public System.DateTime VDate (int nIndex) {
 			try {
-				DateTime d;
-				d = DateTime.Parse (VStr (nIndex));
-				return d;
+				return DateTime.Parse (VStr (nIndex));
 			} catch {
 				return DateTime.Now;
 			}
@@ -341,9 +339,7 @@ namespace myDataBase {
 		// 功能： 返回库存表的内容，转换为日期型
 		public System.DateTime VDate (string strFieldName) {
 			try {
-				DateTime d;
-				d = DateTime.Parse (VStr (strFieldName));
-				return d;
+				return DateTime.Parse (VStr (strFieldName));
 			} catch {
 				return DateTime.Now;
 			}

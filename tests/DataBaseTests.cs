@@ -4,7 +4,6 @@ using Xunit;
 
 namespace myDataBase.Tests {
 	public class DataBaseTests : TestDB {
-		// job 4
 		[Fact]
 		public void OpensAccessAndSqlServer() {
 			clsDataBase db = new clsDataBase();
@@ -40,7 +39,6 @@ namespace myDataBase.Tests {
 			Assert.False (db.DoExec ("delete from sysparam"));
 		}
 
-		// job 5
 		[Fact]
 		public void QueriesAndCommands() {
 			clsDataBase db = new clsDataBase();
@@ -101,7 +99,6 @@ namespace myDataBase.Tests {
 			Assert.Equal ("", db.LastErrorMsg);
 		}
 
-		// job 6
 		[Fact]
 		public void NestedAccessTransactions() {
 			clsDataBase db = new clsDataBase();
@@ -135,7 +132,6 @@ namespace myDataBase.Tests {
 			Assert.Equal (1, db.RecordCount);
 		}
 
-		// job 7
 		[Fact]
 		public void SystemParameters() {
 			clsDataBase db = new clsDataBase();
@@ -149,7 +145,6 @@ namespace myDataBase.Tests {
 			Assert.Equal (1, db.RecordCount);
 		}
 
-		// job 8
 		[Fact]
 		public void SequenceNumbers() {
 			clsDataBase db = new clsDataBase();

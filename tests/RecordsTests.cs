@@ -4,7 +4,6 @@ using Xunit;
 
 namespace myDataBase.Tests {
 	public class RecordsTests {
-		// job 1
 		[Fact]
 		public void SqlTemplateFillsTags() {
 			clsSQL sql = new clsSQL();
@@ -18,7 +17,6 @@ namespace myDataBase.Tests {
 			Assert.Equal ("select * from t where a='<a>' and b=<b> and c=<c> and d=<d>", sql.SqlText);
 		}
 
-		// job 2
 		[Fact]
 		public void ResultSetByHand() {
 			clsRecords rec = new clsRecords();
@@ -60,7 +58,6 @@ namespace myDataBase.Tests {
 			return arr;
 		}
 
-		// job 3
 		[Fact]
 		public void ReadingResultSet() {
 			clsRecords rec = new clsRecords();

@@ -19,7 +19,6 @@ namespace myDataBase.Tests {
 			return lst;
 		}
 
-		// job 9
 		[Fact]
 		public void Participants() {
 			clsSqlReader sr = Open();
@@ -40,7 +39,6 @@ namespace myDataBase.Tests {
 			Assert.False (sr.IsOpen);
 		}
 
-		// job 10
 		[Fact]
 		public void DrawSettings() {
 			clsSqlReader sr = Open();
@@ -55,7 +53,6 @@ namespace myDataBase.Tests {
 			Assert.False (sr.SaveAll_list_draw (1, "一等奖", "宋体,12", "Red", 3, 1, "电视机", "黑体,9", "Blue"));
 		}
 
-		// job 11
 		[Fact]
 		public void DrawResults() {
 			clsSqlReader sr = Open();
@@ -73,7 +70,6 @@ namespace myDataBase.Tests {
 			Assert.False (sr.InsertPrizeWinning ("一等奖"));
 		}
 
-		// job 12
 		[Fact]
 		public void ScreenTexts() {
 			clsSqlReader sr = Open();
@@ -102,7 +98,6 @@ namespace myDataBase.Tests {
 				"6||||p6|False" }, Rows (sr.GetAllTextFontColor()));
 		}
 
-		// job 13
 		[Fact]
 		public void BackgroundImage() {
 			clsSqlReader sr = Open();
